@@ -9,8 +9,8 @@ namespace ServiceDriverBackuper {
         static void Main(string[] args) {
             var services    = ServiceController.GetServices();
             var drivers     = ServiceController.GetDevices();
-            var whoami      = String.Join("_",services.ToList().Where(p => p.ServiceName.ToLower().Contains("userdatasvc_")).First().ServiceName.Split('_')).Split('_').Last();
-            var pathWithExe = System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName.ToString();
+            var whoami      = services.Where(p => p.ServiceName.ToLower().Contains("userdatasvc_")).First().ServiceName.Split('_').Last();
+            var pathWithExe = System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName;
             var thisExeFile = pathWithExe.Split('\\').Last();
             var path        = pathWithExe.Replace(thisExeFile,"");
             var currentDate = (DateTime.Now.ToString()).Replace(" ", "_").Replace(":",".").Replace("/",".");
@@ -19,7 +19,7 @@ namespace ServiceDriverBackuper {
                     writer.WriteLine("echo Services");
                     foreach (ServiceController service in services) {
                         if (service.ServiceName.Contains(whoami)) {
-                            var parts = String.Join("_",service.ServiceName.Split('_')).Split('_').First();
+                            var parts = service.ServiceName.Split('_').First();
                             var newscript = "Reg.exe add \"HKEY_LOCAL_MACHINE\\SYSTEM\\CurrentControlSet\\Services\\" + parts + "\" /v \"Start\" /t REG_DWORD /d \""+ GetServiceStartTypeAsNumber(service) + "\" /f";
                             writer.WriteLine(newscript);
                         }
