@@ -19,8 +19,8 @@ namespace ServiceDriverBackuper {
                     writer.WriteLine("echo Services");
                     foreach (ServiceController service in services) {
                         if (service.ServiceName.Contains(whoami)) {
-                            var parts = service.ServiceName.Split('_').First();
-                            var newscript = "Reg.exe add \"HKEY_LOCAL_MACHINE\\SYSTEM\\CurrentControlSet\\Services\\" + parts + "\" /v \"Start\" /t REG_DWORD /d \""+ GetServiceStartTypeAsNumber(service) + "\" /f";
+                            var templateName = service.ServiceName.Split('_').First();
+                            var newscript = "Reg.exe add \"HKEY_LOCAL_MACHINE\\SYSTEM\\CurrentControlSet\\Services\\" + templateName + "\" /v \"Start\" /t REG_DWORD /d \""+ GetServiceStartTypeAsNumber(service) + "\" /f";
                             writer.WriteLine(newscript);
                         }
                         writer.WriteLine("Reg.exe add \"HKEY_LOCAL_MACHINE\\SYSTEM\\CurrentControlSet\\Services\\" + service.ServiceName + "\" /v \"Start\" /t REG_DWORD /d \"" + GetServiceStartTypeAsNumber(service) +"\" /f");
